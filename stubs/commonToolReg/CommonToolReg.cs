@@ -13,13 +13,15 @@ class CommonToolReg
     private const string VISUAL_STUDIO_KEY = "SOFTWARE\\Microsoft\\VisualStudio\\";
     private const string VSAI2008_PACKAGE = "{109809AA-6C79-4287-ACE1-F34A725EE0A9}";
     private const string VSAI2010_PACKAGE = "{1a1d2d85-ed10-48c5-83cf-b916629793cd}";
+    private static readonly string[] VS2008_VERSIONS = new string[] { "8.0", "9.0" };
+    private static readonly string[] VS2010_VERSIONS = new string[] { "10.0" };
 
     static int Main(string[] args)
     {
         // The path keeps the backslashes that the caller ran it with.
         string location = Assembly.GetExecutingAssembly().Location.Replace('\\', '/');
         bool is40 = Path.GetFileName(Path.GetDirectoryName(location)) == "netf40";
-        string[] versions = is40 ? new string[] { "10.0" } : new string[] { "8.0", "9.0" };
+        string[] versions = is40 ? VS2010_VERSIONS : VS2008_VERSIONS;
         string package = is40 ? VSAI2010_PACKAGE : VSAI2008_PACKAGE;
 
         switch (args.Length > 0 ? args[0] : "")
@@ -42,7 +44,7 @@ class CommonToolReg
                     }
                     try
                     {
-                        Registry.LocalMachine.CreateSubKey(VISUAL_STUDIO_KEY + version + "\\Packages\\" + package).Close();
+                        Registry.LocalMachine.CreateSubKey(PackageKey(version, package)).Close();
                         exitCode = 0;
                     }
                     catch (Exception)
@@ -52,19 +54,24 @@ class CommonToolReg
                 }
                 return exitCode;
             case "/VSAI2008Helpinstall":
-                return IsRegistered(new string[] { "8.0", "9.0" }, VSAI2008_PACKAGE) ? 0 : 1;
+                return IsRegistered(VS2008_VERSIONS, VSAI2008_PACKAGE) ? 0 : 1;
             case "/VSAI2010Helpinstall":
-                return IsRegistered(new string[] { "10.0" }, VSAI2010_PACKAGE) ? 0 : 1;
+                return IsRegistered(VS2010_VERSIONS, VSAI2010_PACKAGE) ? 0 : 1;
             default:
                 return 1;
         }
+    }
+
+    private static string PackageKey(string version, string package)
+    {
+        return VISUAL_STUDIO_KEY + version + "\\Packages\\" + package;
     }
 
     private static bool IsRegistered(string[] versions, string package)
     {
         foreach (string version in versions)
         {
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(VISUAL_STUDIO_KEY + version + "\\Packages\\" + package);
+            RegistryKey key = Registry.LocalMachine.OpenSubKey(PackageKey(version, package));
             if (key != null)
             {
                 key.Close();
