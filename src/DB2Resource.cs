@@ -89,10 +89,14 @@ namespace RegisterIBMDatabaseAddIns
             }
 
             XmlDocument xmldoc = new XmlDocument();
-            xmldoc.Load(fileStream);
-            // The stream is closed only after Load succeeds. If parsing throws, it stays open
-            // until it is finalized.
-            fileStream.Close();
+            try
+            {
+                xmldoc.Load(fileStream);
+            }
+            finally
+            {
+                fileStream.Close();
+            }
 
             String xpathExpression = "/NLS_STRINGS";
 
@@ -199,10 +203,9 @@ namespace RegisterIBMDatabaseAddIns
                 String substring;
                 int pctsign;
                 int subIndex;
-                // Tokens replace %1, %2 and so on in order. With ten or more tokens, replacing %1
-                // also rewrites the start of %10, because %1 is replaced first. A null token
-                // removes its placeholder.
-                for (subIndex = 0; subIndex < subStrings.Length; ++subIndex)
+                // Tokens replace %1, %2 and so on, the last first, so that %1 does not rewrite
+                // the start of %10. A null token removes its placeholder.
+                for (subIndex = subStrings.Length - 1; subIndex >= 0; --subIndex)
                 {
                     substring = subStrings[subIndex];
                     pctsign = subIndex + 1;

@@ -55,10 +55,9 @@ namespace RegisterIBMDatabaseAddIns
                         appDataDir = Path.Combine(appDataDir, "IBM");
                         appDataDir = Path.Combine(appDataDir, "vsnet2010");
                         Directory.CreateDirectory(appDataDir);
-                        // The file name stamp is yyMMddhhmmss. hh is a 12-hour clock, so a 09:00
-                        // run and a 21:00 run on the same day in the same minute and second share
-                        // a name. AppendText then appends to the existing file.
-                        String logFileName = Path.Combine(appDataDir, exeName + "_" + DateTime.Now.ToString("yyMMddhhmmss") + ".log");
+                        // The file name stamp is yyMMddHHmmss, with a 24-hour clock. AppendText
+                        // appends to an existing file of the same second.
+                        String logFileName = Path.Combine(appDataDir, exeName + "_" + DateTime.Now.ToString("yyMMddHHmmss") + ".log");
 
                         log = File.AppendText(logFileName);
                         writeLineLog("");

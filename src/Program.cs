@@ -270,8 +270,7 @@ namespace RegisterIBMDatabaseAddIns
         }
 
         /// <summary>
-        /// At most one branch matches. If none does (2005, 2008 and 2010 all installed), the
-        /// current displayStrs is returned unchanged, left over from whatever step set it last.
+        /// Exactly one branch matches, one for each set of installed versions.
         /// </summary>
         private static string[] getDisplayStr(bool isVS2005NotInstalled, bool isVS2008NotInstalled, bool isVS2010NotInstalled)
         {
@@ -312,6 +311,12 @@ namespace RegisterIBMDatabaseAddIns
 
             //none of VS 2005, 2008, 2010 installed
             if ((isVS2005NotInstalled) && (isVS2008NotInstalled) && (isVS2010NotInstalled))
+            {
+                displayStrs = new string[] { "2005,2008", "2010" };
+            }
+
+            //VS 2005, 2008, 2010 installed
+            if ((!isVS2005NotInstalled) && (!isVS2008NotInstalled) && (!isVS2010NotInstalled))
             {
                 displayStrs = new string[] { "2005,2008", "2010" };
             }
@@ -508,6 +513,7 @@ namespace RegisterIBMDatabaseAddIns
                 // Blocks with no timeout, so a tool that hangs also hangs this installer.
                 proc.WaitForExit();
                 exitCode = proc.ExitCode;
+                proc.Close();
                 // The leading "\n" puts an extra blank line into the log.
                 Logger.writeLineLog("\nexitCode for path " + path + " is " + exitCode);
             }

@@ -136,6 +136,13 @@ namespace RegisterIBMDatabaseAddIns.Tests
         }
 
         [Fact]
+        public void NoProviderWithAllVersionsNamesThemInTheFailure()
+        {
+            Assert.Equal(new[] { Box("VSAI_NO_PROVIDER", "2005,2008", "2.0"), Box("VSAI_NO_PROVIDER", "2010", "4.0"), Box("FAILVSAIREG_MULTI", "2005,2008", "2010") },
+                RunMain("", "", null, "2005", "2008", "2010"));
+        }
+
+        [Fact]
         public void Other40ProviderLevelWarnsAndFails()
         {
             Assert.Equal(new[] { Box("VSAI_PROVIDER_DIFF_LEVEL", "4.0", "2010"), Box("FAILVSAIREG", "2010") },
