@@ -58,7 +58,7 @@ namespace RegisterIBMDatabaseAddIns
             {
                 return m_resource.GetString(stringID);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Lookup failures come back as the literal "UnknownID" rather than an exception.
                 return "UnknownID";
@@ -75,7 +75,7 @@ namespace RegisterIBMDatabaseAddIns
             {
                 return m_resource.GetString(stringID, subStrings);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return "UnknownID";
             }
@@ -92,7 +92,7 @@ namespace RegisterIBMDatabaseAddIns
                 // On failure the control shows "UnknownID", and that text is also returned.
                 control.Text = m_resource.GetString(stringID);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 control.Text = "UnknownID";
             }

@@ -80,7 +80,7 @@ namespace RegisterIBMDatabaseAddIns
                 // FileShare.Read lets other readers open the same file while it is loaded.
                 fileStream = new FileStream(szFullResFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
             }
-            catch (IOException e)
+            catch (IOException)
             {
                 // The original exception is dropped, and the message carries only the full path.
                 // Exceptions other than IOException, such as access denied, are not caught here
@@ -214,7 +214,7 @@ namespace RegisterIBMDatabaseAddIns
 
                 return szMessage;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw new Exception("SQL10007N Message \"" + stringID + "\" could not be retrieved.  Reason code: \"4\".");
             }

@@ -51,9 +51,9 @@ namespace RegisterIBMDatabaseAddIns
 
                 // A missing key makes GetValue return null. A missing value gives "". Both count
                 // as not installed.
-                isVS2005NotInstalled = (VS80InstallDir == null || VS80InstallDir.Trim().Length == 0) ? true : false;
-                isVS2008NotInstalled = (VS90InstallDir == null || VS90InstallDir.Trim().Length == 0) ? true : false;
-                isVS2010NotInstalled = (VS10InstallDir == null || VS10InstallDir.Trim().Length == 0) ? true : false;
+                isVS2005NotInstalled = (VS80InstallDir == null || VS80InstallDir.Trim().Length == 0);
+                isVS2008NotInstalled = (VS90InstallDir == null || VS90InstallDir.Trim().Length == 0);
+                isVS2010NotInstalled = (VS10InstallDir == null || VS10InstallDir.Trim().Length == 0);
 
                 Logger.writeLineLog("installDir = " + installDir + ", VS80InstallDir = " + VS80InstallDir + ", VS90InstallDir = " + VS90InstallDir + ", VS10InstallDir = " + VS10InstallDir);
 
